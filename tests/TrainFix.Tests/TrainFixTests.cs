@@ -80,6 +80,31 @@ public class TrainFixTests
     }
 
     [Fact]
+    public void RedLizardCode_SeesRedLizardAndTheTrainTemplateStays()
+    {
+        Lizard lizard = Spawn(Train);
+        Lizard pink = Spawn(Template(CreatureTemplate.Type.PinkLizard));
+        LizardAI ai = new LizardAI(lizard.abstractCreature, world);
+        LizardGraphics graphics = new LizardGraphics(lizard);
+        Action[] redLizardCode =
+        {
+            () => new Lizard(lizard.abstractCreature, world), () => lizard.ActAnimation(), () => lizard.Bite(pink.firstChunk), () => lizard.GrabInanimate(pink.firstChunk),
+            () => lizard.Violence(null, null, lizard.firstChunk, null, Creature.DamageType.Blunt, 0f, 0f), () => lizard.Update(false),
+            () => new LizardAI(lizard.abstractCreature, world), () => ai.Update(), () => ai.AggressiveBehavior(null, 0f), () => ai.DetermineBehavior(),
+            () => ((IUseARelationshipTracker)ai).UpdateDynamicRelationship(null), () => new LizardGraphics(lizard), () => graphics.GenerateIvars(),
+        };
+        foreach (Action call in redLizardCode)
+        {
+            Train.type = MoreSlugcatsEnums.CreatureTemplateType.TrainLizard;
+            call();
+            Assert.Equal(CreatureTemplate.Type.RedLizard, lizard.Template.type);
+            Assert.Same(Train, lizard.Template);
+        }
+        Assert.Equal(CreatureTemplate.Type.RedLizard, ai.DetermineBehavior());
+        Assert.Equal(CreatureTemplate.Type.PinkLizard, new LizardAI(pink.abstractCreature, world).DetermineBehavior());
+    }
+
+    [Fact]
     public void Save_WritesTheTrainLizardAsTrainLizard()
     {
         AbstractCreature train = Spawn(Train).abstractCreature;
@@ -91,6 +116,31 @@ public class TrainFixTests
         AbstractCreature red = Spawn(Template(CreatureTemplate.Type.RedLizard)).abstractCreature;
         Assert.Equal("ID.1 RedLizard 0.10.1", SaveState.AbstractCreatureToStringStoryWorld(red, red.pos));
         Assert.Equal("ID.1 RedLizard 0.10.1", SaveState.AbstractCreatureToStringSingleRoomWorld(red, red.pos));
+    }
+
+    [Fact]
+    public void AI_TrainLizardGetsItsSettingsAndSpitTracker()
+    {
+        LizardAI ai = new LizardAI(Spawn(Train).abstractCreature, world);
+        Assert.Equal((1800, 30), (ai.preyTracker.giveUpOnUnreachablePrey, ai.pathFinder.stepsPerFrame));
+        Assert.Equal(new object[] { ai.redSpitAI }, ai.modules);
+        Assert.NotNull(ai.redSpitAI);
+
+        AbstractCreature stray = new AbstractCreature(world, new CreatureTemplate(MoreSlugcatsEnums.CreatureTemplateType.TrainLizard), null, new WorldCoordinate(0, 1, 1), new EntityID(2));
+        Assert.Equal(1800, new LizardAI(stray, world).preyTracker.giveUpOnUnreachablePrey);
+        Assert.Same(Train, stray.creatureTemplate);
+
+        LizardAI pinkAI = new LizardAI(Spawn(Template(CreatureTemplate.Type.PinkLizard)).abstractCreature, world);
+        Assert.Equal((0, 0, null), (pinkAI.preyTracker.giveUpOnUnreachablePrey, pinkAI.pathFinder.stepsPerFrame, pinkAI.redSpitAI));
+    }
+
+    [Fact]
+    public void Voice_TrainLizardIsSilent()
+    {
+        LizardVoice train = new LizardVoice(Spawn(Train));
+        LizardVoice pink = new LizardVoice(Spawn(Template(CreatureTemplate.Type.PinkLizard)));
+        Assert.Equal((SoundID.None, SoundID.None), (train.GetMyLoveTrigger(), train.GetMyVoiceTrigger()));
+        Assert.Equal((SoundID.Lizard_Love, SoundID.Lizard_Voice), (pink.GetMyLoveTrigger(), pink.GetMyVoiceTrigger()));
     }
 
     [Fact]
