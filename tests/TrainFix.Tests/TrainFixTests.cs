@@ -31,6 +31,14 @@ public class TrainFixTests
 
     Lizard Spawn(CreatureTemplate template) => Host.Spawn(world, room, template, 1);
 
+    Spear HeldSpear(Lizard lizard, Spear spear)
+    {
+        room.AddObject(spear);
+        spear.ChangeMode(Weapon.Mode.Carried);
+        lizard.GrabInanimate(spear.firstChunk);
+        return spear;
+    }
+
     [Fact]
     public void Load_FindsThePluginAndItsHooksRun()
     {
@@ -116,6 +124,108 @@ public class TrainFixTests
         AbstractCreature red = Spawn(Template(CreatureTemplate.Type.RedLizard)).abstractCreature;
         Assert.Equal("ID.1 RedLizard 0.10.1", SaveState.AbstractCreatureToStringStoryWorld(red, red.pos));
         Assert.Equal("ID.1 RedLizard 0.10.1", SaveState.AbstractCreatureToStringSingleRoomWorld(red, red.pos));
+    }
+
+    [Fact]
+    public void Collide_TrainLizardWithGraphicsThrowsSparks()
+    {
+        Lizard lizard = Spawn(Train);
+        new LizardGraphics(lizard);
+        lizard.bodyChunks[2].pos = new Vector2(5f, 7f);
+        lizard.Collide(null, 2, 0);
+        Assert.Equal(12, room.updateList.OfType<Spark>().Count(spark => spark.pos.Equals(new Vector2(5f, 7f))));
+        Assert.Equal(new[] { SoundID.Centipede_Shock }, room.sounds);
+    }
+
+    [Fact]
+    public void Collide_NoSparksForOtherLizardOrOneWithoutGraphics()
+    {
+        Lizard pink = Spawn(Template(CreatureTemplate.Type.PinkLizard));
+        new LizardGraphics(pink);
+        pink.Collide(null, 0, 0);
+        Spawn(Train).Collide(null, 0, 0);
+        Assert.Empty(room.updateList.OfType<Spark>());
+        Assert.Empty(room.sounds);
+    }
+
+    [Fact]
+    public void Immunities_NoDamageFromLizardBitesOrRedCentipedes()
+    {
+        Lizard lizard = Spawn(Train);
+        Lizard biter = Spawn(Train);
+        Lizard pink = Spawn(Template(CreatureTemplate.Type.PinkLizard));
+        biter.DamageAttack(lizard.firstChunk, 1f);
+        biter.DamageAttack(pink.firstChunk, 1f);
+        Assert.Equal((1f, -4f), (lizard.health, pink.health));
+
+        lizard.Violence(new Centipede { Red = true }.firstChunk, null, lizard.firstChunk, null, Creature.DamageType.Electric, 2f, 3f);
+        Assert.Equal((1f, 0f), (lizard.health, lizard.stun));
+        lizard.Violence(new Centipede().firstChunk, null, lizard.firstChunk, null, Creature.DamageType.Electric, 2f, 3f);
+        Assert.Equal((-1f, 3f), (lizard.health, lizard.stun));
+    }
+
+    [Fact]
+    public void Spears_HeldSpearIsLetGoAndBroken()
+    {
+        Lizard lizard = Spawn(Train);
+        Spear spear = HeldSpear(lizard, new Spear());
+        lizard.tongue.Out = true;
+        lizard.Update(false);
+        Assert.Null(lizard.grasps[0]);
+        Assert.Equal((Weapon.Mode.Free, true, false), (spear.mode, spear.destroyed, lizard.tongue.Out));
+        Assert.Equal(2, room.updateList.OfType<ExplosiveSpear.SpearFragment>().Count());
+        Assert.Single(room.updateList.OfType<PuffBallSkin>());
+        Assert.Equal(new[] { SoundID.Spear_Fragment_Bounce }, room.sounds);
+    }
+
+    [Fact]
+    public void Spears_ExplosiveExplodesElectricZapsThenBreaks()
+    {
+        Lizard lizard = Spawn(Train);
+        ExplosiveSpear explosive = (ExplosiveSpear)HeldSpear(lizard, new ExplosiveSpear());
+        lizard.Update(false);
+        Assert.Equal((true, false), (explosive.exploded, explosive.destroyed));
+        Assert.Empty(room.updateList.OfType<ExplosiveSpear.SpearFragment>());
+
+        ElectricSpear electric = (ElectricSpear)HeldSpear(lizard, new ElectricSpear());
+        lizard.Update(false);
+        Assert.Equal((1, lizard, true), (electric.zaps, electric.electrocuted, electric.destroyed));
+        Assert.Equal(2, room.updateList.OfType<ExplosiveSpear.SpearFragment>().Count());
+    }
+
+    [Fact]
+    public void Spears_StuckInFirstChunkIsPulledFreeBittenThenBroken()
+    {
+        Lizard lizard = Spawn(Train);
+        Spear[] spears = { new Spear(), new Spear() };
+        for (int i = 0; i < 2; i++)
+        {
+            room.AddObject(spears[i]);
+            spears[i].ChangeMode(Weapon.Mode.StuckInCreature);
+            spears[i].stuckInObject = lizard;
+            spears[i].stuckInChunk = lizard.bodyChunks[i];
+        }
+        lizard.biteDelay = 1;
+        lizard.Update(false);
+        Assert.Null(lizard.grasps[0]);
+        lizard.biteDelay = 0;
+        lizard.Update(false);
+        Assert.Same(spears[0], lizard.grasps[0].grabbed);
+        Assert.Equal((Weapon.Mode.Free, null), (spears[0].mode, spears[0].stuckInObject));
+        lizard.Update(false);
+        Assert.True(spears[0].destroyed);
+        Assert.Equal((Weapon.Mode.StuckInCreature, false), (spears[1].mode, spears[1].destroyed));
+    }
+
+    [Fact]
+    public void Spears_DeadTrainLizardKeepsItsSpear()
+    {
+        Lizard lizard = Spawn(Train);
+        Spear spear = HeldSpear(lizard, new Spear());
+        lizard.dead = true;
+        lizard.Update(false);
+        Assert.Same(spear, lizard.grasps[0].grabbed);
+        Assert.False(spear.destroyed);
     }
 
     [Fact]
