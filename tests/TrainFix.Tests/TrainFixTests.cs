@@ -127,6 +127,49 @@ public class TrainFixTests
     }
 
     [Fact]
+    public void Looks_KeepTheTrainLizardsColourAndParams()
+    {
+        Lizard lizard = Spawn(Train);
+        LizardGraphics graphics = new LizardGraphics(lizard);
+        Color trainColor = ((LizardBreedParams)Train.breedParameters).standardColor;
+        lizard.lizardParams = null;
+        lizard.effectColor = Color.red;
+        lizard.Update(false);
+        Assert.Equal((Train.breedParameters, trainColor), (lizard.lizardParams, lizard.effectColor));
+        lizard.effectColor = Color.red;
+        graphics.Update();
+        Assert.Equal(trainColor, lizard.effectColor);
+        lizard.effectColor = Color.red;
+        RoomCamera.SpriteLeaser sprites = new RoomCamera.SpriteLeaser(1);
+        graphics.ApplyPalette(sprites, null, new RoomPalette());
+        Assert.Equal(trainColor, sprites.sprites[0].color);
+        Assert.Equal(-1, graphics.overrideHeadGraphic);
+
+        SpineSpikes spikes = new SpineSpikes(graphics, 0);
+        Assert.Equal((1, 1f, 3f, spikes.bumps * 2), (spikes.colored, spikes.sizeRangeMin, spikes.sizeRangeMax, spikes.numberOfSprites));
+        LizardSpit spit = new LizardSpit(lizard);
+        RoomCamera.SpriteLeaser spitSprites = new RoomCamera.SpriteLeaser(2);
+        spit.ApplyPalette(spitSprites, null, new RoomPalette());
+        Assert.Equal(new Color(1f, 0f, 0f), spitSprites.sprites[spit.DotSprite].color);
+    }
+
+    [Fact]
+    public void Looks_OtherLizardKeepsItsOwn()
+    {
+        Lizard pink = Spawn(Template(CreatureTemplate.Type.PinkLizard));
+        pink.effectColor = Color.red;
+        LizardGraphics graphics = new LizardGraphics(pink);
+        pink.Update(false);
+        graphics.Update();
+        SpineSpikes spikes = new SpineSpikes(graphics, 0);
+        RoomCamera.SpriteLeaser spitSprites = new RoomCamera.SpriteLeaser(2);
+        new LizardSpit(pink).ApplyPalette(spitSprites, null, new RoomPalette());
+        Assert.Equal((Color.red, 0), (pink.effectColor, graphics.overrideHeadGraphic));
+        Assert.Equal((0, spikes.bumps), (spikes.colored, spikes.numberOfSprites));
+        Assert.Equal(new Color(1f, 0f, 0f), spitSprites.sprites[1].color);
+    }
+
+    [Fact]
     public void Collide_TrainLizardWithGraphicsThrowsSparks()
     {
         Lizard lizard = Spawn(Train);
