@@ -157,16 +157,17 @@ public class TrainFixTests
     public void Looks_OtherLizardKeepsItsOwn()
     {
         Lizard pink = Spawn(Template(CreatureTemplate.Type.PinkLizard));
-        pink.effectColor = Color.red;
+        Color green = new Color(0f, 1f, 0f);
+        pink.effectColor = green;
         LizardGraphics graphics = new LizardGraphics(pink);
         pink.Update(false);
         graphics.Update();
         SpineSpikes spikes = new SpineSpikes(graphics, 0);
         RoomCamera.SpriteLeaser spitSprites = new RoomCamera.SpriteLeaser(2);
         new LizardSpit(pink).ApplyPalette(spitSprites, null, new RoomPalette());
-        Assert.Equal((Color.red, 0), (pink.effectColor, graphics.overrideHeadGraphic));
+        Assert.Equal((green, 0), (pink.effectColor, graphics.overrideHeadGraphic));
         Assert.Equal((0, spikes.bumps), (spikes.colored, spikes.numberOfSprites));
-        Assert.Equal(new Color(1f, 0f, 0f), spitSprites.sprites[1].color);
+        Assert.Equal(green, spitSprites.sprites[1].color);
     }
 
     [Fact]
