@@ -104,12 +104,7 @@ public class LizardBreedParams
 
     public class SpeedMultiplier
     {
-        public float speed, horizontal, up, down;
-
-        public SpeedMultiplier(float speed, float horizontal, float up, float down)
-        {
-            this.speed = speed; this.horizontal = horizontal; this.up = up; this.down = down;
-        }
+        public SpeedMultiplier(float speed, float horizontal, float up, float down) { }
     }
 }
 
@@ -473,12 +468,7 @@ public class LizardAI : IUseARelationshipTracker
 
     public class LizardSpitTracker
     {
-        public LizardAI AI;
-
-        public LizardSpitTracker(LizardAI AI)
-        {
-            this.AI = AI;
-        }
+        public LizardSpitTracker(LizardAI AI) { }
     }
 }
 
