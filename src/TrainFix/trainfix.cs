@@ -54,13 +54,13 @@ namespace TrainFix
             };
             On.Lizard.ctor += delegate (On.Lizard.orig_ctor orig, Lizard self, AbstractCreature creature, World world)
             {
-                bool isTrainGod = ModManager.MSC && creature != null && creature.creatureTemplate == StaticWorld.creatureTemplates[MoreSlugcatsEnums.CreatureTemplateType.TrainLizard.Index];
-                if (isTrainGod)
+                bool trainLizard = ModManager.MSC && creature != null && creature.creatureTemplate == StaticWorld.creatureTemplates[MoreSlugcatsEnums.CreatureTemplateType.TrainLizard.Index];
+                if (trainLizard)
                 {
                     creature.creatureTemplate.type = CreatureTemplate.Type.RedLizard;
                 }
                 orig(self, creature, world);
-                if (isTrainGod)
+                if (trainLizard)
                 {
                     self.effectColor = (StaticWorld.creatureTemplates[MoreSlugcatsEnums.CreatureTemplateType.TrainLizard.Index].breedParameters as LizardBreedParams).standardColor;
                     self.lizardParams = StaticWorld.creatureTemplates[MoreSlugcatsEnums.CreatureTemplateType.TrainLizard.Index].breedParameters as LizardBreedParams;
@@ -97,32 +97,32 @@ namespace TrainFix
                         self.effectColor = (StaticWorld.creatureTemplates[MoreSlugcatsEnums.CreatureTemplateType.TrainLizard.Index].breedParameters as LizardBreedParams).standardColor;
                         if (self.grasps[0] != null)
                         {
-                            if (self.grasps[0].grabbed is Spear spier && spier.firstChunk != null && spier.abstractPhysicalObject != null)
+                            if (self.grasps[0].grabbed is Spear spear && spear.firstChunk != null && spear.abstractPhysicalObject != null)
                             {
                                 self.LoseAllGrasps();
-                                if (spier.mode != Weapon.Mode.Free)
+                                if (spear.mode != Weapon.Mode.Free)
                                 {
-                                    spier.ChangeMode(Weapon.Mode.Free);
-                                    spier.stuckInObject = null;
+                                    spear.ChangeMode(Weapon.Mode.Free);
+                                    spear.stuckInObject = null;
                                 }
-                                if (spier is ExplosiveSpear expSpierLol)
+                                if (spear is ExplosiveSpear explosiveSpear)
                                 {
-                                    expSpierLol.Explode();
+                                    explosiveSpear.Explode();
                                 }
                                 else
                                 {
-                                    if (spier is ElectricSpear elecSpierLol)
+                                    if (spear is ElectricSpear electricSpear)
                                     {
-                                        elecSpierLol.Zap();
-                                        elecSpierLol.Electrocute(self);
+                                        electricSpear.Zap();
+                                        electricSpear.Electrocute(self);
                                     }
                                     for (int k = 0; k < 2; k++)
                                     {
-                                        self.room.AddObject(new ExplosiveSpear.SpearFragment(spier.firstChunk.pos, Custom.RNV() * Mathf.Lerp(5f, 10f, UnityEngine.Random.value)));
+                                        self.room.AddObject(new ExplosiveSpear.SpearFragment(spear.firstChunk.pos, Custom.RNV() * Mathf.Lerp(5f, 10f, UnityEngine.Random.value)));
                                     }
-                                    self.room.AddObject(new PuffBallSkin(spier.firstChunk.pos + spier.rotation * 10f, Custom.RNV() * Mathf.Lerp(10f, 30f, UnityEngine.Random.value), Color.red, Color.Lerp(Color.red, new Color(0, 0, 0), 0.3f)));
-                                    self.room.PlaySound(SoundID.Spear_Fragment_Bounce, spier.firstChunk.pos);
-                                    spier.Destroy();
+                                    self.room.AddObject(new PuffBallSkin(spear.firstChunk.pos + spear.rotation * 10f, Custom.RNV() * Mathf.Lerp(10f, 30f, UnityEngine.Random.value), Color.red, Color.Lerp(Color.red, new Color(0, 0, 0), 0.3f)));
+                                    self.room.PlaySound(SoundID.Spear_Fragment_Bounce, spear.firstChunk.pos);
+                                    spear.Destroy();
                                 }
                                 if (self.tongue != null && self.tongue.Out)
                                 {
@@ -138,11 +138,11 @@ namespace TrainFix
                                 {
                                     if (self.room.drawableObjects[i] != null)
                                     {
-                                        if (self.room.drawableObjects[i] is Spear spier && spier.abstractPhysicalObject != null && spier.mode == Weapon.Mode.StuckInCreature && spier.stuckInChunk != null && spier.stuckInChunk.owner == self && spier.stuckInChunk == self.firstChunk)
+                                        if (self.room.drawableObjects[i] is Spear spear && spear.abstractPhysicalObject != null && spear.mode == Weapon.Mode.StuckInCreature && spear.stuckInChunk != null && spear.stuckInChunk.owner == self && spear.stuckInChunk == self.firstChunk)
                                         {
-                                            spier.ChangeMode(Weapon.Mode.Free);
-                                            spier.stuckInObject = null;
-                                            self.Bite(spier.firstChunk);
+                                            spear.ChangeMode(Weapon.Mode.Free);
+                                            spear.stuckInObject = null;
+                                            self.Bite(spear.firstChunk);
                                             break;
                                         }
                                     }
@@ -191,8 +191,8 @@ namespace TrainFix
             };
             On.LizardAI.ctor += delegate (On.LizardAI.orig_ctor orig, LizardAI self, AbstractCreature creature, World world)
             {
-                bool trState = ModManager.MSC && creature != null && creature.creatureTemplate != null && creature.creatureTemplate.type != null && (creature.creatureTemplate == StaticWorld.creatureTemplates[MoreSlugcatsEnums.CreatureTemplateType.TrainLizard.Index] || creature.creatureTemplate.type == MoreSlugcatsEnums.CreatureTemplateType.TrainLizard);
-                if (trState)
+                bool trainLizard = ModManager.MSC && creature != null && creature.creatureTemplate != null && creature.creatureTemplate.type != null && (creature.creatureTemplate == StaticWorld.creatureTemplates[MoreSlugcatsEnums.CreatureTemplateType.TrainLizard.Index] || creature.creatureTemplate.type == MoreSlugcatsEnums.CreatureTemplateType.TrainLizard);
+                if (trainLizard)
                 {
                     creature.creatureTemplate = StaticWorld.creatureTemplates[MoreSlugcatsEnums.CreatureTemplateType.TrainLizard.Index];
                     creature.creatureTemplate.type = CreatureTemplate.Type.RedLizard;
@@ -207,7 +207,7 @@ namespace TrainFix
                 }
                 finally
                 {
-                    if (trState || creature != null && creature.creatureTemplate == StaticWorld.creatureTemplates[MoreSlugcatsEnums.CreatureTemplateType.TrainLizard.Index] || (self != null && self.lizard != null && self.lizard.Template == StaticWorld.creatureTemplates[MoreSlugcatsEnums.CreatureTemplateType.TrainLizard.Index]))
+                    if (trainLizard || creature != null && creature.creatureTemplate == StaticWorld.creatureTemplates[MoreSlugcatsEnums.CreatureTemplateType.TrainLizard.Index] || (self != null && self.lizard != null && self.lizard.Template == StaticWorld.creatureTemplates[MoreSlugcatsEnums.CreatureTemplateType.TrainLizard.Index]))
                     {
                         if (creature != null)
                         {
@@ -249,15 +249,15 @@ namespace TrainFix
                 {
                     result.type = MoreSlugcatsEnums.CreatureTemplateType.TrainLizard;
                     LizardBreedParams lizardBreedParams = (LizardBreedParams)result.breedParameters;
-                    List<TileTypeResistance> list = new List<TileTypeResistance>();
-                    List<TileConnectionResistance> list2 = new List<TileConnectionResistance>();
+                    List<TileTypeResistance> tileResistances = new List<TileTypeResistance>();
+                    List<TileConnectionResistance> connectionResistances = new List<TileConnectionResistance>();
                     lizardBreedParams.terrainSpeeds[1] = new LizardBreedParams.SpeedMultiplier(1f, 1f, 1f, 1f);
-                    list.Add(new TileTypeResistance(AItile.Accessibility.Floor, 1f, PathCost.Legality.Allowed));
+                    tileResistances.Add(new TileTypeResistance(AItile.Accessibility.Floor, 1f, PathCost.Legality.Allowed));
                     lizardBreedParams.terrainSpeeds[2] = new LizardBreedParams.SpeedMultiplier(1f, 1f, 0.9f, 1f);
-                    list.Add(new TileTypeResistance(AItile.Accessibility.Climb, 1f, PathCost.Legality.Allowed));
+                    tileResistances.Add(new TileTypeResistance(AItile.Accessibility.Climb, 1f, PathCost.Legality.Allowed));
                     lizardBreedParams.terrainSpeeds[3] = new LizardBreedParams.SpeedMultiplier(0.9f, 1f, 0.6f, 1f);
-                    list.Add(new TileTypeResistance(AItile.Accessibility.Wall, 1f, PathCost.Legality.Allowed));
-                    list2.Add(new TileConnectionResistance(MovementConnection.MovementType.DropToClimb, 4f, PathCost.Legality.Allowed));
+                    tileResistances.Add(new TileTypeResistance(AItile.Accessibility.Wall, 1f, PathCost.Legality.Allowed));
+                    connectionResistances.Add(new TileConnectionResistance(MovementConnection.MovementType.DropToClimb, 4f, PathCost.Legality.Allowed));
                     lizardBreedParams.bodyRadFac = 1f;
                     lizardBreedParams.pullDownFac = 1f;
                     lizardBreedParams.bodyLengthFac = 1f;
@@ -343,17 +343,17 @@ namespace TrainFix
                     result.damageRestistances[(int)Creature.DamageType.Bite, 1] = 3f;
                     result.damageRestistances[(int)Creature.DamageType.Electric, 0] = 102f;
                     result.damageRestistances[(int)Creature.DamageType.Electric, 1] = 102f;
-                    for (int j = 0; j < list.Count; j++)
+                    for (int j = 0; j < tileResistances.Count; j++)
                     {
-                        result.pathingPreferencesTiles[(int)list[j].accessibility] = list[j].cost;
-                        if (list[j].cost.legality == PathCost.Legality.Allowed && result.maxAccessibleTerrain < (int)list[j].accessibility)
+                        result.pathingPreferencesTiles[(int)tileResistances[j].accessibility] = tileResistances[j].cost;
+                        if (tileResistances[j].cost.legality == PathCost.Legality.Allowed && result.maxAccessibleTerrain < (int)tileResistances[j].accessibility)
                         {
-                            result.maxAccessibleTerrain = (int)list[j].accessibility;
+                            result.maxAccessibleTerrain = (int)tileResistances[j].accessibility;
                         }
                     }
-                    for (int k = 0; k < list2.Count; k++)
+                    for (int k = 0; k < connectionResistances.Count; k++)
                     {
-                        result.pathingPreferencesConnections[(int)list2[k].movementType] = list2[k].cost;
+                        result.pathingPreferencesConnections[(int)connectionResistances[k].movementType] = connectionResistances[k].cost;
                     }
                     result.dangerousToPlayer = lizardBreedParams.danger;
                     result.wormGrassImmune = true;
@@ -392,15 +392,15 @@ namespace TrainFix
             };
             On.LizardGraphics.ctor += delegate (On.LizardGraphics.orig_ctor orig, LizardGraphics self, PhysicalObject ow)
             {
-                bool isTrainGod = ModManager.MSC && (ow as Lizard).Template == StaticWorld.creatureTemplates[MoreSlugcatsEnums.CreatureTemplateType.TrainLizard.Index];
-                if (isTrainGod)
+                bool trainLizard = ModManager.MSC && (ow as Lizard).Template == StaticWorld.creatureTemplates[MoreSlugcatsEnums.CreatureTemplateType.TrainLizard.Index];
+                if (trainLizard)
                 {
                     (ow as Lizard).Template.type = CreatureTemplate.Type.RedLizard;
                     (ow as Lizard).lizardParams = StaticWorld.creatureTemplates[MoreSlugcatsEnums.CreatureTemplateType.TrainLizard.Index].breedParameters as LizardBreedParams;
                     (ow as Lizard).effectColor = (StaticWorld.creatureTemplates[MoreSlugcatsEnums.CreatureTemplateType.TrainLizard.Index].breedParameters as LizardBreedParams).standardColor;
                 }
                 orig(self, ow);
-                if (isTrainGod)
+                if (trainLizard)
                 {
                     self.overrideHeadGraphic = -1;
                     self.lizard.lizardParams = StaticWorld.creatureTemplates[MoreSlugcatsEnums.CreatureTemplateType.TrainLizard.Index].breedParameters as LizardBreedParams;
@@ -417,8 +417,8 @@ namespace TrainFix
             };
             On.LizardGraphics.Update += delegate (On.LizardGraphics.orig_Update orig, LizardGraphics self)
             {
-                bool isTrainGod = ModManager.MSC && self.lizard.Template == StaticWorld.creatureTemplates[MoreSlugcatsEnums.CreatureTemplateType.TrainLizard.Index];
-                if (isTrainGod)
+                bool trainLizard = ModManager.MSC && self.lizard.Template == StaticWorld.creatureTemplates[MoreSlugcatsEnums.CreatureTemplateType.TrainLizard.Index];
+                if (trainLizard)
                 {
                     self.lizard.lizardParams = StaticWorld.creatureTemplates[MoreSlugcatsEnums.CreatureTemplateType.TrainLizard.Index].breedParameters as LizardBreedParams;
                     self.lizard.effectColor = (StaticWorld.creatureTemplates[MoreSlugcatsEnums.CreatureTemplateType.TrainLizard.Index].breedParameters as LizardBreedParams).standardColor;
@@ -429,7 +429,7 @@ namespace TrainFix
                 }
                 finally
                 {
-                    if (isTrainGod)
+                    if (trainLizard)
                     {
                         self.lizard.lizardParams = StaticWorld.creatureTemplates[MoreSlugcatsEnums.CreatureTemplateType.TrainLizard.Index].breedParameters as LizardBreedParams;
                         self.lizard.effectColor = (StaticWorld.creatureTemplates[MoreSlugcatsEnums.CreatureTemplateType.TrainLizard.Index].breedParameters as LizardBreedParams).standardColor;
