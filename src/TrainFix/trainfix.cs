@@ -1,6 +1,5 @@
 using BepInEx;
 using LizardCosmetics;
-using System;
 using System.Collections.Generic;
 using UnityEngine;
 using Random = UnityEngine.Random;
@@ -68,7 +67,7 @@ namespace TrainFix
             };
             On.Lizard.DamageAttack += delegate (On.Lizard.orig_DamageAttack orig, Lizard self, BodyChunk chunk, float dmgFac)
             {
-                if (ModManager.MSC && chunk != null && chunk.owner != null && chunk.owner is Lizard && (chunk.owner as Lizard).Template == StaticWorld.creatureTemplates[MoreSlugcatsEnums.CreatureTemplateType.TrainLizard.Index])
+                if (ModManager.MSC && chunk != null && chunk.owner is Lizard lizard && lizard.Template == StaticWorld.creatureTemplates[MoreSlugcatsEnums.CreatureTemplateType.TrainLizard.Index])
                 {
                     dmgFac = 0f;
                 }
@@ -118,9 +117,9 @@ namespace TrainFix
                                     }
                                     for (int k = 0; k < 2; k++)
                                     {
-                                        self.room.AddObject(new ExplosiveSpear.SpearFragment(spear.firstChunk.pos, Custom.RNV() * Mathf.Lerp(5f, 10f, UnityEngine.Random.value)));
+                                        self.room.AddObject(new ExplosiveSpear.SpearFragment(spear.firstChunk.pos, Custom.RNV() * Mathf.Lerp(5f, 10f, Random.value)));
                                     }
-                                    self.room.AddObject(new PuffBallSkin(spear.firstChunk.pos + spear.rotation * 10f, Custom.RNV() * Mathf.Lerp(10f, 30f, UnityEngine.Random.value), Color.red, Color.Lerp(Color.red, new Color(0, 0, 0), 0.3f)));
+                                    self.room.AddObject(new PuffBallSkin(spear.firstChunk.pos + spear.rotation * 10f, Custom.RNV() * Mathf.Lerp(10f, 30f, Random.value), Color.red, Color.Lerp(Color.red, new Color(0, 0, 0), 0.3f)));
                                     self.room.PlaySound(SoundID.Spear_Fragment_Bounce, spear.firstChunk.pos);
                                     spear.Destroy();
                                 }
@@ -156,7 +155,7 @@ namespace TrainFix
             {
                 if (ModManager.MSC && self.Template == StaticWorld.creatureTemplates[MoreSlugcatsEnums.CreatureTemplateType.TrainLizard.Index])
                 {
-                    if (source != null && source.owner is Centipede && (source.owner as Centipede).Red) // remove damage from red centis
+                    if (source != null && source.owner is Centipede centipede && centipede.Red) // remove damage from red centis
                     {
                         damage = 0f;
                         stunBonus = 0f;
@@ -196,9 +195,9 @@ namespace TrainFix
                 {
                     creature.creatureTemplate = StaticWorld.creatureTemplates[MoreSlugcatsEnums.CreatureTemplateType.TrainLizard.Index];
                     creature.creatureTemplate.type = CreatureTemplate.Type.RedLizard;
-                    if (creature.realizedCreature != null && creature.realizedCreature as Lizard is Lizard)
+                    if (creature.realizedCreature is Lizard lizard)
                     {
-                        (creature.realizedCreature as Lizard).Template.type = CreatureTemplate.Type.RedLizard;
+                        lizard.Template.type = CreatureTemplate.Type.RedLizard;
                     }
                 }
                 try
