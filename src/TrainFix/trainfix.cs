@@ -119,7 +119,7 @@ namespace TrainFix
                                     {
                                         self.room.AddObject(new ExplosiveSpear.SpearFragment(spear.firstChunk.pos, Custom.RNV() * Mathf.Lerp(5f, 10f, Random.value)));
                                     }
-                                    self.room.AddObject(new PuffBallSkin(spear.firstChunk.pos + spear.rotation * 10f, Custom.RNV() * Mathf.Lerp(10f, 30f, Random.value), Color.red, Color.Lerp(Color.red, new Color(0, 0, 0), 0.3f)));
+                                    self.room.AddObject(new PuffBallSkin(spear.firstChunk.pos + spear.rotation * 10f, Custom.RNV() * Mathf.Lerp(10f, 30f, Random.value), Color.red, Color.Lerp(Color.red, Color.black, 0.3f)));
                                     self.room.PlaySound(SoundID.Spear_Fragment_Bounce, spear.firstChunk.pos);
                                     spear.Destroy();
                                 }
@@ -440,7 +440,7 @@ namespace TrainFix
                 orig(self, sLeaser, rCam, palette);
                 if (ModManager.MSC && self.lizard.abstractCreature.creatureTemplate == StaticWorld.creatureTemplates[MoreSlugcatsEnums.CreatureTemplateType.TrainLizard.Index])
                 {
-                    sLeaser.sprites[self.DotSprite].color = new Color(1f, 0f, 0f);
+                    sLeaser.sprites[self.DotSprite].color = Color.red;
                 }
             };
             On.LizardVoice.GetMyLoveTrigger += delegate (On.LizardVoice.orig_GetMyLoveTrigger orig, LizardVoice self)
